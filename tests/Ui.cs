@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using C1.Win.C1FlexGrid;
+using ZENLEREX.Client.Cwzz;
+using ZENLEREX.Win.Frm;
+
+namespace ZENLEREX.Client.Tests
+{
+	/// <summary>
+	/// Drives the forms as a user would: answers the modal dialog and message boxes from a timer.
+	/// </summary>
+	static class Ui
+	{
+		public static void When(Func<Form, bool> match, Action<Form> act)
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f));
+				if (form == null)
+					return;
+				timer.Dispose();
+				act(form);
+			};
+			timer.Start();
+		}
+
+		public static void Dialog(Action<Cwzz_CusAssBalanceQc> act)
+		{
+			When(f => f is Cwzz_CusAssBalanceQc, f => act((Cwzz_CusAssBalanceQc)f));
+		}
+
+		/// <summary>Fills the dialog with name/value pairs and presses OK.</summary>
+		public static void Query(params string[] values)
+		{
+			Dialog(q =>
+			{
+				for (int i = 0; i < values.Length; i += 2)
+					Set(q, values[i], values[i + 1]);
+				((Button)q.Controls["OkButton"]).PerformClick();
+			});
+		}
+
+		public static void Set(Form form, string name, string value)
+		{
+			Control c = form.Controls.Find(name, true)[0];
+			if (c is CheckBox)
+				((CheckBox)c).Checked = value == "1";
+			else if (c is ComboBox)
+				((ComboBox)c).SelectedValue = value;
+			else if (c is NumericUpDown)
+				((NumericUpDown)c).Value = decimal.Parse(value);
+			else
+				c.Text = value;
+		}
+
+		/// <summary>Answers the next message box with OK; its text goes to the callback.</summary>
+		public static void Message(Action<string> seen)
+		{
+			When(f => f.GetType().Name == "MessageBoxForm", f =>
+			{
+				seen((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+				f.Close();
+			});
+		}
+
+		/// <summary>Opens the list in an MDI window as the program does; the dialog is answered by Query/Dialog first.</summary>
+		public static Cwzz_CusAssBalanceList Open()
+		{
+			Form main = new Form { IsMdiContainer = true };
+			Cwzz_CusAssBalanceList list = new Cwzz_CusAssBalanceList { MdiParent = main };
+			main.Show();
+			list.Show();
+			return list;
+		}
+
+		public static void Click(FrmList list, string tag)
+		{
+			ToolBar bar = list.Controls.OfType<ToolBar>().First();
+			ToolBarButton button = bar.Buttons.Cast<ToolBarButton>().First(b => (string)b.Tag == tag);
+			if (button.Style == ToolBarButtonStyle.ToggleButton)
+				button.Pushed = !button.Pushed;
+			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(button) });
+		}
+
+		public static C1FlexGrid Grid(Form form)
+		{
+			return (C1FlexGrid)form.Controls.Find("gridQuery1", true)[0];
+		}
+
+		/// <summary>Column of the grid as text, one cell per row.</summary>
+		public static string[] Column(Form form, string name)
+		{
+			return ((DataGridView)Grid(form)).Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[name].Value)).ToArray();
+		}
+
+		public static string[] Visible(Form form)
+		{
+			return Grid(form).Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name).ToArray();
+		}
+
+		public static void Close()
+		{
+			foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+				f.Dispose();
+		}
+	}
+}
