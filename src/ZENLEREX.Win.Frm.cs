@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using ZENLEREX.Win.Common;
@@ -134,6 +135,17 @@ namespace ZENLEREX.Win.Frm
 		private bool bShowFormQuery;
 
 		public event EventHandler InputComboBoxSelectedIndexChanged;
+
+		static FrmList()
+		{
+			// Mono 的 X11 驱动在 SendKeys 的键表里没有 F1-F12，帮助按钮发送的 {F1} 会变成 P 键；补上这些键
+			Type keyboard = typeof(Form).Assembly.GetType("System.Windows.Forms.X11Keyboard");
+			if (keyboard == null)
+				return;
+			int[] keysyms = (int[])keyboard.GetField("nonchar_vkey_key", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			for (int i = 0; i < 12; i++)
+				keysyms[(int)Keys.F1 + i] = 0xFFBE + i;
+		}
 
 		public FrmList()
 		{
