@@ -5,7 +5,9 @@ cd "$(dirname "$0")"
 dotnet build tests -nologo -v q
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48)/xunit.console.exe
 set +e
-xvfb-run -a -s "-screen 0 1280x1024x24" mono "$runner" tests/bin/Debug/net48/ZENLEREX.Client.Tests.dll -noshadow -parallel none | tee test.log
+# A window manager activates the windows, as on a desktop.
+xvfb-run -a -s "-screen 0 1280x1024x24" sh -c "matchbox-window-manager -use_titlebar no & sleep 1;
+  mono '$runner' tests/bin/Debug/net48/ZENLEREX.Client.Tests.dll -noshadow -parallel none" | tee test.log
 rc=${PIPESTATUS[0]}
 set -e
 total=$(grep -o 'Total: [0-9]*' test.log | tail -1 | grep -o '[0-9]*')

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using C1.Win.C1FlexGrid;
 using ZENLEREX.Client.Cwzz;
@@ -13,23 +15,49 @@ namespace ZENLEREX.Client.Tests
 	/// </summary>
 	static class Ui
 	{
+		static Ui()
+		{
+			// A failed assertion inside a timer reaches the test instead of an exception dialog.
+			Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+		}
+
+		/// <summary>A failure inside a dialog's callback; the test's Dispose reports it.</summary>
+		static Exception failure;
+		static readonly List<Timer> timers = new List<Timer>();
+
+		/// <summary>Runs act once on the last open form that matches; after ten seconds without one, closes every form and fails.</summary>
 		public static void When(Func<Form, bool> match, Action<Form> act)
 		{
 			Timer timer = new Timer { Interval = 50 };
+			timers.Add(timer);
+			DateTime deadline = DateTime.Now.AddSeconds(10);
 			timer.Tick += delegate
 			{
 				Form form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && match(f));
-				if (form == null)
+				if (form == null && DateTime.Now < deadline)
 					return;
 				timer.Dispose();
-				act(form);
+				try
+				{
+					if (form == null)
+						throw new TimeoutException("the awaited window did not open");
+					act(form);
+				}
+				catch (Exception ex)
+				{
+					failure = ex;
+					foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToArray())
+						f.Close();
+				}
 			};
 			timer.Start();
 		}
 
 		public static void Dialog(Action<Cwzz_CusAssBalanceQc> act)
 		{
-			When(f => f is Cwzz_CusAssBalanceQc, f => act((Cwzz_CusAssBalanceQc)f));
+			// Waits until the window manager has activated the dialog (its Activated handler attaches the range rules).
+			PropertyInfo active = typeof(Form).GetProperty("IsActive", BindingFlags.NonPublic | BindingFlags.Instance);
+			When(f => f is Cwzz_CusAssBalanceQc && (bool)active.GetValue(f), f => act((Cwzz_CusAssBalanceQc)f));
 		}
 
 		/// <summary>Fills the dialog with name/value pairs and presses OK.</summary>
@@ -43,9 +71,23 @@ namespace ZENLEREX.Client.Tests
 			});
 		}
 
+		public static Control Find(Control parent, string name)
+		{
+			return parent.Controls.Find(name, true)[0];
+		}
+
+		/// <summary>Types into a text box and leaves it, as a user does.</summary>
+		public static void Type(Form form, string name, string text)
+		{
+			Control c = Find(form, name);
+			c.Focus();
+			c.Text = text;
+			form.SelectNextControl(c, true, true, true, true);
+		}
+
 		public static void Set(Form form, string name, string value)
 		{
-			Control c = form.Controls.Find(name, true)[0];
+			Control c = Find(form, name);
 			if (c is CheckBox)
 				((CheckBox)c).Checked = value == "1";
 			else if (c is ComboBox)
@@ -67,13 +109,21 @@ namespace ZENLEREX.Client.Tests
 		}
 
 		/// <summary>Opens the list in an MDI window as the program does; the dialog is answered by Query/Dialog first.</summary>
-		public static Cwzz_CusAssBalanceList Open()
+		public static Cwzz_CusAssBalanceList Open(Action<Cwzz_CusAssBalanceList> preset = null)
 		{
 			Form main = new Form { IsMdiContainer = true };
 			Cwzz_CusAssBalanceList list = new Cwzz_CusAssBalanceList { MdiParent = main };
+			if (preset != null)
+				preset(list);
 			main.Show();
 			list.Show();
 			return list;
+		}
+
+		public static Cwzz_CusAssBalanceList List(params string[] values)
+		{
+			Query(values);
+			return Open();
 		}
 
 		public static void Click(FrmList list, string tag)
@@ -87,7 +137,7 @@ namespace ZENLEREX.Client.Tests
 
 		public static C1FlexGrid Grid(Form form)
 		{
-			return (C1FlexGrid)form.Controls.Find("gridQuery1", true)[0];
+			return (C1FlexGrid)Find(form, "gridQuery1");
 		}
 
 		/// <summary>Column of the grid as text, one cell per row.</summary>
@@ -103,8 +153,15 @@ namespace ZENLEREX.Client.Tests
 
 		public static void Close()
 		{
+			foreach (Timer t in timers)
+				t.Dispose();
+			timers.Clear();
 			foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
 				f.Dispose();
+			Exception ex = failure;
+			failure = null;
+			if (ex != null)
+				ExceptionDispatchInfo.Capture(ex).Throw();
 		}
 	}
 }
