@@ -41,12 +41,11 @@ namespace ZENLEREX.Client.Tests
 			Cwzz_CusAssBalanceList list = Ui.List("AccCode", "1123");
 			ComboBox accounts = (ComboBox)Ui.Find(list, "AccCode");
 			Assert.Equal(new[] { "1122", "1123", "1221", "2203" }, ((DataView)accounts.DataSource).Cast<DataRowView>().Select(r => r["AccCode"]));
-			Assert.Equal("预付账款", accounts.Text);
+			Assert.Equal("1123", accounts.SelectedValue);
 			Assert.Equal("2026", ((DataGridView)Ui.Find(list, "BrowseRowQueryCondition")).Rows[0].Cells["开始年度"].Value);
 			Assert.Equal(new[] { "C002", "C003", "" }, Ui.Column(list, "CusCode"));
 			Assert.Equal(new[] { "500", "200", "700" }, Ui.Column(list, "FMoneyEnd"));
-			Assert.Equal("02", ((ComboBox)Ui.Find(list, "AccFormat")).SelectedValue);
-			Assert.Equal("美元", Ui.Find(list, "lblForeignCurrCode").Text);
+			Assert.Equal("往来两栏式 美元", Ui.Texts(list, "AccFormat", "lblForeignCurrCode"));
 		}
 
 		[Fact]
@@ -56,34 +55,32 @@ namespace ZENLEREX.Client.Tests
 			Ui.Dialog(q =>
 			{
 				Ui.Set(q, "KjYearBegin", "2027");
-				Assert.Equal("2027 1", Ui.Find(q, "KjYearEnd").Text + " " + Ui.Find(q, "PeriodEnd").Text);
+				Assert.Equal("2027 1", Ui.Texts(q, "KjYearEnd", "PeriodEnd"));
 				Ui.Set(q, "KjYearEnd", "2025");
-				Assert.Equal("2025 1", Ui.Find(q, "KjYearBegin").Text + " " + Ui.Find(q, "PeriodBegin").Text);
+				Assert.Equal("2025 1", Ui.Texts(q, "KjYearBegin", "PeriodBegin"));
 				Ui.Type(q, "MoneyEndEnd", "100");
 				Ui.Type(q, "MoneyEndBegin", "500");
-				Assert.Equal("500", Ui.Find(q, "MoneyEndEnd").Text);
+				Assert.Equal("500 500", Ui.Texts(q, "MoneyEndBegin", "MoneyEndEnd"));
 				Ui.Type(q, "MoneyEndEnd", "200");
-				Assert.Equal("200", Ui.Find(q, "MoneyEndBegin").Text);
+				Assert.Equal("200 200", Ui.Texts(q, "MoneyEndBegin", "MoneyEndEnd"));
 				Ui.Type(q, "MoneyEndEnd", "0");
 				Ui.Type(q, "MoneyEndBegin", "900");
-				Assert.Equal("0", Ui.Find(q, "MoneyEndEnd").Text);
+				Assert.Equal("900 0", Ui.Texts(q, "MoneyEndBegin", "MoneyEndEnd"));
 
 				TextBox top = (TextBox)Ui.Find(q, "BalanceEndOrder");
 				Ui.Set(q, "OrderByBalanceEnd", "1");
 				Assert.False(top.ReadOnly);
 				top.Text = "3";
 				Ui.Set(q, "OrderByBalanceEnd", "0");
-				Assert.True(top.ReadOnly);
-				Assert.Equal("", top.Text);
+				Assert.True(top.ReadOnly && top.Text == "");
 
 				((Button)q.Controls["DefaultButton"]).PerformClick();
-				Assert.Equal("2026 1 2026 12 0 0", string.Join(" ", new[] { "KjYearBegin", "PeriodBegin", "KjYearEnd", "PeriodEnd", "MoneyEndBegin", "MoneyEndEnd" }.Select(n => Ui.Find(q, n).Text)));
+				Assert.Equal("2026 1 2026 12 0 0", Ui.Texts(q, "KjYearBegin", "PeriodBegin", "KjYearEnd", "PeriodEnd", "MoneyEndBegin", "MoneyEndEnd"));
 
 				Ui.Set(q, "MoneyEndBegin", "");
 				Ui.Message(m => message = m);
 				((Button)q.Controls["OkButton"]).PerformClick();
-				Assert.True(q.Visible);
-				Assert.Null(q.QueryCondition);
+				Assert.True(q.Visible && q.QueryCondition == null);
 				q.Close();
 			});
 			Ui.Open();
@@ -97,8 +94,7 @@ namespace ZENLEREX.Client.Tests
 			Ui.Set(list, "AccCode", "1221");
 			Assert.Equal(new[] { "C003", "" }, Ui.Column(list, "CusCode"));
 			Assert.Equal(new[] { "225", "225" }, Ui.Column(list, "PriceEnd"));
-			Assert.Equal("04", ((ComboBox)Ui.Find(list, "AccFormat")).SelectedValue);
-			Assert.Equal("港币", Ui.Find(list, "lblForeignCurrCode").Text);
+			Assert.Equal("外币往来数量金额式 港币", Ui.Texts(list, "AccFormat", "lblForeignCurrCode"));
 			Assert.Contains("FPriceEnd", Ui.Visible(list));
 		}
 
@@ -126,7 +122,7 @@ namespace ZENLEREX.Client.Tests
 		public void RefreshRequeriesAndQueryAsksAgainUnlessTheDialogIsClosed()
 		{
 			Cwzz_CusAssBalanceList list = Ui.List();
-			Ui.Grid(list).Rows.Count = 1;
+			Ui.Grid(list).RowCount = 0;
 			Ui.Click(list, "RefreshButton");
 			Assert.Equal(5, Ui.Column(list, "CusCode").Length);
 			Ui.Query("CusCodeEnd", "C002");
@@ -157,7 +153,7 @@ namespace ZENLEREX.Client.Tests
 		[Fact]
 		public void HelpListsTheToolbarButtons()
 		{
-			// Run inside the program's own message loop, which hands keys (the F1 that 帮助 sends) to the form.
+			// Inside the program's own message loop, which hands keys (the F1 that 帮助 sends) to the form.
 			string help = null;
 			Ui.Dialog(q =>
 			{

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
-using C1.Win.C1FlexGrid;
 using ZENLEREX.Client.Cwzz;
 using ZENLEREX.Win.Frm;
 
@@ -135,15 +134,21 @@ namespace ZENLEREX.Client.Tests
 			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(button) });
 		}
 
-		public static C1FlexGrid Grid(Form form)
+		public static DataGridView Grid(Form form)
 		{
-			return (C1FlexGrid)Find(form, "gridQuery1");
+			return (DataGridView)Find(form, "gridQuery1");
 		}
 
 		/// <summary>Column of the grid as text, one cell per row.</summary>
 		public static string[] Column(Form form, string name)
 		{
-			return ((DataGridView)Grid(form)).Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[name].Value)).ToArray();
+			return Grid(form).Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[name].Value)).ToArray();
+		}
+
+		/// <summary>The texts of the named controls, space-separated.</summary>
+		public static string Texts(Form form, params string[] names)
+		{
+			return string.Join(" ", names.Select(n => Find(form, n).Text));
 		}
 
 		public static string[] Visible(Form form)
