@@ -101,12 +101,13 @@ namespace ZENLEREX.Win.Common
 		{
 			begin = int.Parse(Value(cond, "KjYearBegin")) * 100 + int.Parse(Value(cond, "PeriodBegin"));
 			int last = end = int.Parse(Value(cond, "KjYearEnd")) * 100 + int.Parse(Value(cond, "PeriodEnd"));
-			string sCusBegin = Value(cond, "CusCodeBegin"), sCusEnd = Value(cond, "CusCodeEnd"), sCompanyID = Value(cond, "CompanyID");
-			return ledger.Tables["Line"].Select().Where(l => l["AccCode"].ToString() == Value(cond, "AccCode")
+			string sAccCode = Value(cond, "AccCode"), sCusBegin = Value(cond, "CusCodeBegin"), sCusEnd = Value(cond, "CusCodeEnd"), sCompanyID = Value(cond, "CompanyID");
+			bool bNotBook = Value(cond, "IsIncludeNotBook") == "1";
+			return ledger.Tables["Line"].Select().Where(l => l["AccCode"].ToString() == sAccCode
 				&& string.CompareOrdinal(l["CusCode"].ToString(), sCusBegin) >= 0
 				&& (sCusEnd == "" || string.CompareOrdinal(l["CusCode"].ToString(), sCusEnd) <= 0)
 				&& (sCompanyID == "" || l["CompanyID"].ToString() == sCompanyID)
-				&& (Value(cond, "IsIncludeNotBook") == "1" || l["IsBook"].ToString() != "0")
+				&& (bNotBook || l["IsBook"].ToString() != "0")
 				&& YearPeriod(l) <= last).OrderBy(YearPeriod).ThenBy(l => l["VoucherNo"].ToString(), StringComparer.Ordinal).ToList();
 		}
 
@@ -117,10 +118,11 @@ namespace ZENLEREX.Win.Common
 		{
 			int begin, end;
 			List<DataRow> lines = Lines(ledger, cond, out begin, out end);
+			bool bByCompany = Value(cond, "ShowMode") == "0";
 			SortedDictionary<string, decimal[]> groups = new SortedDictionary<string, decimal[]>(StringComparer.Ordinal);
 			foreach (DataRow line in lines)
 			{
-				string sKey = line["CusCode"] + "\t" + (Value(cond, "ShowMode") == "0" ? line["CompanyID"] : "");
+				string sKey = line["CusCode"] + "\t" + (bByCompany ? line["CompanyID"] : "");
 				if (!groups.ContainsKey(sKey))
 					groups[sKey] = new decimal[15];
 				decimal[] v = groups[sKey];
