@@ -226,6 +226,7 @@ namespace ZENLEREX.Client.Cwzz
                         blFlag = false;
                         CommonProcess cp = new CommonProcess();
                         cp.BrowseRowData(this.TitleBar, "QueryCondition", fCQc.TitleCondition);
+                        fCQc.Dispose();
                         // This is the account chosen in the dialog. FillCboAccCode uses it to
                         // reselect that account once the combo is rebound, so it has to be read
                         // before FillAccCodeReal runs.
@@ -238,6 +239,7 @@ namespace ZENLEREX.Client.Cwzz
                     }
                     else
                     {
+                        fCQc.Dispose();
                         return;
                     }
 				}
