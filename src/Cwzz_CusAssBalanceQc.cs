@@ -14,6 +14,7 @@ namespace ZENLEREX.Client.Cwzz
         /// 必需的设计器变量。
         /// </summary>
         private System.ComponentModel.Container components = null;
+        private bool handlersAttached = false;
 
         public Cwzz_CusAssBalanceQc()
         {
@@ -93,11 +94,14 @@ namespace ZENLEREX.Client.Cwzz
 		}
 
 		/// <summary>
-		/// Handlers are attached on every activation, so each later activation adds another copy of
-		/// each subscription.
+		/// Handlers are attached on the first activation only; later activations (after a message
+		/// box, say) add no second copy.
 		/// </summary>
 		private void Cwzz_CusAssBalanceQc_Activated(object sender, System.EventArgs e)
 		{
+			if(handlersAttached)
+				return;
+			handlersAttached=true;
 			//会计期间开始监听
 			HNumericUpDown KjYearBegin=((HNumericUpDown)FindControl("KjYearBegin"));
 			HNumericUpDown KjYearEnd=((HNumericUpDown)FindControl("KjYearEnd"));
