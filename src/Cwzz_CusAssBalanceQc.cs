@@ -179,8 +179,14 @@ namespace ZENLEREX.Client.Cwzz
 			MyInputText MoneyEndEnd=((MyInputText)FindControl("MoneyEndEnd"));
 			string e1=MoneyEndEnd.TextBoxText.ToString().Trim();
 
+			// Text that is not a number (an emptied box, say) leaves both boxes as they are; 确定
+			// still refuses an empty one.
+			decimal d;
+			if(!decimal.TryParse(b, out d) || !decimal.TryParse(e1, out d))
+				return;
+
 			// An end balance of zero is treated as no upper bound, so the begin value is left as
-			// it is. Both boxes must hold text that decimal.Parse accepts, or this throws.
+			// it is.
 			if(temp.Name=="MoneyEndBegin" && decimal.Parse(e1)!=0)
 			{
 				if(decimal.Parse(b)>decimal.Parse(e1))

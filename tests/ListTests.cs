@@ -66,6 +66,8 @@ namespace ZENLEREX.Client.Tests
 				Ui.Type(q, "MoneyEndEnd", "0");
 				Ui.Type(q, "MoneyEndBegin", "900");
 				Assert.Equal("900 0", Ui.Texts(q, "MoneyEndBegin", "MoneyEndEnd"));
+				Ui.Type(q, "MoneyEndEnd", "x");
+				Assert.Equal("900 x", Ui.Texts(q, "MoneyEndBegin", "MoneyEndEnd"));
 
 				TextBox top = (TextBox)Ui.Find(q, "BalanceEndOrder");
 				Ui.Set(q, "OrderByBalanceEnd", "1");
