@@ -257,14 +257,13 @@ namespace ZENLEREX.Client.Cwzz
                 DataSet queryDB = myAccess.CreatInDataSet("Cwzz_CusAssBalance_QuerySome");
                 
                 //可点击会计科目
-                DataTable dtab = new DataTable();
                 // A copy is needed because a DataTable can belong to only one DataSet. Adding the
                 // original table to queryDB would throw, since it already belongs to
                 // dsQueryConditionForm.
-                dtab = this.dsQueryConditionForm.Tables["QueryCondition"].Copy();
+                DataTable dtab = this.dsQueryConditionForm.Tables["QueryCondition"].Copy();
                 queryDB.Tables.Add(dtab);
 
-                DataSet ds = new DataSet();
+                DataSet ds;
                 // On failure, the reply is expected to carry an "Exception" table holding at least
                 // one row. The else branch indexes Rows[0] with no check.
                 if (StaticVariable.sZENLEREXWebService.Execute(queryDB, out ds))
@@ -350,11 +349,10 @@ namespace ZENLEREX.Client.Cwzz
 
             private void Cwzz_CusAssBalanceList_Load(object sender, EventArgs e)
             {
-                InputComboBox cboAccFormat = new InputComboBox();
-                cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
+                InputComboBox cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
                 // Columns are laid out for the current format before any query runs, so the grid
                 // never shows every column at once.
-                ChangeHeader(cboAccFormat.Value.ToString());
+                ChangeHeader(cboAccFormat.Value);
 
                 // AssQueryFlag is true only when another screen opened this form and preset
                 // QueryCondition, AccCode and CompanyID before showing it.
@@ -387,7 +385,7 @@ namespace ZENLEREX.Client.Cwzz
                     InputComboBox cboAccCode = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
                     // A blank or out-of-range AccCode leaves no selection, and UserQueryCondition
                     // then returns an empty set, so Requery does nothing.
-                    cboAccCode.SelectedValue = AccCode.ToString().Trim();
+                    cboAccCode.SelectedValue = AccCode.Trim();
                     InputComboBoxSelectedIndexChanged += new System.EventHandler(this.Cwzz_CusAssBalanceList_InputComboBoxSelectedIndexChanged);
                     //参数设置完成
                     this.Requery();
@@ -421,7 +419,7 @@ namespace ZENLEREX.Client.Cwzz
                         { 
                         }
                     }
-                    return cusCode.ToString();
+                    return cusCode;
                 }
             }
 
@@ -435,7 +433,7 @@ namespace ZENLEREX.Client.Cwzz
                 InputComboBox Ctlcbo = (InputComboBox)CommonFunction.FindControl(this, "AccCode");
                 // Without a selected account, an empty DataSet with no tables is returned. Callers
                 // check Tables.Count for this case.
-                if (Ctlcbo.Value.ToString().Trim() == "") //如果科目为空值不查询
+                if (Ctlcbo.Value.Trim() == "") //如果科目为空值不查询
                     return;
                 // The same empty result is returned when no condition has been stored yet, for
                 // example before the dialog has ever been confirmed.
@@ -443,7 +441,7 @@ namespace ZENLEREX.Client.Cwzz
                     return;
                 // This call may overwrite the AccFormat combo with the account's own format. That
                 // can fire the format handler and re-lay the columns before the query runs.
-                GetCurrAccCodeDetail(Ctlcbo.Value.ToString()); //设置外币币种
+                GetCurrAccCodeDetail(Ctlcbo.Value); //设置外币币种
 
                 // The rows below copy the stored dialog conditions one by one, with AccCode and
                 // AccName taken from the live combo instead. A condition left out of this list
@@ -451,13 +449,12 @@ namespace ZENLEREX.Client.Cwzz
                 DataTable dtableCondition = (new CreatorQueryConditionTable()).Creator();
                 DataRow dr = dtableCondition.NewRow();
                 dr["Name"] = "AccCode";
-                dr["Value"] = Ctlcbo.Value.ToString();
+                dr["Value"] = Ctlcbo.Value;
                 dtableCondition.Rows.Add(dr);
 
-                string sAccName = Ctlcbo.Text;
                 dr = dtableCondition.NewRow();
                 dr["Name"] = "AccName";
-                dr["Value"] = sAccName.Trim();
+                dr["Value"] = Ctlcbo.Text.Trim();
                 dtableCondition.Rows.Add(dr);
 
                 dr = dtableCondition.NewRow();
@@ -600,8 +597,7 @@ namespace ZENLEREX.Client.Cwzz
                 // instead of asking for its own, the same way this form's Load handles it.
                 CCBL.AssQueryFlag = true;
                 CCBL.QueryCondition = QueryCondition;
-                Control ctlcompanyID;
-                ctlcompanyID = CommonFunction.FindControl(this, "CompanyID");
+                Control ctlcompanyID = CommonFunction.FindControl(this, "CompanyID");
                 CCBL.CompanyID = ctlcompanyID.Text;
                 CCBL.MdiParent = this.MdiParent;
           
@@ -616,13 +612,13 @@ namespace ZENLEREX.Client.Cwzz
                     return;
                 InputComboBox cbo = (InputComboBox)sender;
 
-                switch (cbo.Name.ToString().Trim())
+                switch (cbo.Name.Trim())
                 {
                     case "AccCode":
                         Requery();
                         break;
                     case "AccFormat":
-                        ChangeHeader(cbo.Value.ToString());
+                        ChangeHeader(cbo.Value);
                         break;
                     default:
                         return;
@@ -730,9 +726,8 @@ namespace ZENLEREX.Client.Cwzz
                 gridQuery1.Redraw = false;
                 // The combo's own Value is read, not a parameter, so ChangeHeader and this method
                 // must agree on the current format.
-                InputComboBox  cboAccFormat = new InputComboBox();
-                cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
-                string sAccFormat = cboAccFormat.Value.ToString().Trim();
+                InputComboBox  cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
+                string sAccFormat = cboAccFormat.Value.Trim();
                 switch (sAccFormat)
 	            {
                     //往来金额式
@@ -806,7 +801,7 @@ namespace ZENLEREX.Client.Cwzz
                 dr["Value"] = sAccCode;
                 dtable.Rows.Add(dr);
                 queryDB.Tables.Add(dtable);
-                DataSet ds = new DataSet();
+                DataSet ds;
                 if (StaticVariable.sZENLEREXWebService.Execute(queryDB, out ds))
                 {
                     // A successful reply with no rows leaves the currency label and the format as
@@ -814,11 +809,9 @@ namespace ZENLEREX.Client.Cwzz
                     DataTable detailtable = ds.Tables["BaseSetDataTable"];
                     if (detailtable.Rows.Count != 0)
                     {
-                        Control ctlForeignCurrCode;
-                        ctlForeignCurrCode = CommonFunction.FindControl(this, "lblForeignCurrCode");
+                        Control ctlForeignCurrCode = CommonFunction.FindControl(this, "lblForeignCurrCode");
                         ctlForeignCurrCode.Text = detailtable.Rows[0]["ForeignCurrName"].ToString();
-                        InputComboBox cboAccFormat = new InputComboBox();
-                        cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
+                        InputComboBox cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
                         // Assigning the format here can raise SelectedIndexChanged on AccFormat.
                         // When blFlag is true, that calls ChangeHeader and re-lays the columns for
                         // this account.
