@@ -364,9 +364,6 @@ namespace ZENLEREX.Client.Cwzz
                     if (this.ShowFormQuery)
                     {
                         this.QueryButtonOperation(false);
-                    }
-                    if (this.ShowFormQuery)
-                    {
                         return;
                     }
                     this.QueryButtonOperation(true);//显示查询对话框
@@ -781,7 +778,7 @@ namespace ZENLEREX.Client.Cwzz
                 // was before.
                 if (sShowMode == "0")
                     this.gridQuery1.Cols["CompanyName"].Visible = true;
-                else if (GetQueryConditionValue.GetValue(QueryCondition.Tables["QueryCondition"], "ShowMode").Trim() == "1")
+                else if (sShowMode == "1")
                     this.gridQuery1.Cols["CompanyName"].Visible = false;
 
             }
