@@ -25,7 +25,7 @@ namespace ZENLEREX.Client.Cwzz
             private System.ComponentModel.IContainer components = null;
             private DataSet dsQueryConditionForm = new DataSet();
             private string sAccCode = "";
-            private bool blFlag = true;
+            private bool blHandleComboChange = true;
             private string sShowMode;
 
             private DataTable _QueryAccCodeRange = null;
@@ -219,11 +219,11 @@ namespace ZENLEREX.Client.Cwzz
                     {
                         this.dsQueryConditionForm = fCQc.QueryCondition;
 
-                        // blFlag is held false while the account combo is rebound. Rebinding
-                        // raises SelectedIndexChanged, and the handler ignores it only while this
-                        // flag is false. Without it, each rebind would fire a Requery against a
+                        // blHandleComboChange is held false while the account combo is rebound.
+                        // Rebinding raises SelectedIndexChanged, and the handler ignores it only while
+                        // this flag is false. Without it, each rebind would fire a Requery against a
                         // half-filled list.
-                        blFlag = false;
+                        blHandleComboChange = false;
                         CommonProcess cp = new CommonProcess();
                         cp.BrowseRowData(this.TitleBar, "QueryCondition", fCQc.TitleCondition);
                         fCQc.Dispose();
@@ -234,8 +234,8 @@ namespace ZENLEREX.Client.Cwzz
                         //重新加载会计科目下拉框
                         this.FillAccCodeReal();
                         // The flag is restored only on the success path. The else branch leaves
-                        // blFlag unchanged, because it was never cleared there.
-                        blFlag = true;
+                        // blHandleComboChange unchanged, because it was never cleared there.
+                        blHandleComboChange = true;
                     }
                     else
                     {
@@ -589,23 +589,23 @@ namespace ZENLEREX.Client.Cwzz
                 // states.
                 QueryCondition.AcceptChanges();
 
-                Cwzz_CusAccDetailList CCBL = new Cwzz_CusAccDetailList();
+                Cwzz_CusAccDetailList fDetailList = new Cwzz_CusAccDetailList();
                 // Setting AssQueryFlag makes the detail screen use this preset condition set
                 // instead of asking for its own, the same way this form's Load handles it.
-                CCBL.AssQueryFlag = true;
-                CCBL.QueryCondition = QueryCondition;
+                fDetailList.AssQueryFlag = true;
+                fDetailList.QueryCondition = QueryCondition;
                 Control ctlcompanyID = CommonFunction.FindControl(this, "CompanyID");
-                CCBL.CompanyID = ctlcompanyID.Text;
-                CCBL.MdiParent = this.MdiParent;
+                fDetailList.CompanyID = ctlcompanyID.Text;
+                fDetailList.MdiParent = this.MdiParent;
           
-                CCBL.Show();
+                fDetailList.Show();
             }
 
             private void Cwzz_CusAssBalanceList_InputComboBoxSelectedIndexChanged(object sender, EventArgs e)
             {
-                // blFlag is false while FillAccCodeReal rebinds the combo from the query dialog,
-                // so rebind events do not requery.
-                if (!this.blFlag)
+                // blHandleComboChange is false while FillAccCodeReal rebinds the combo from the
+                // query dialog, so rebind events do not requery.
+                if (!this.blHandleComboChange)
                     return;
                 InputComboBox cbo = (InputComboBox)sender;
 
@@ -810,8 +810,8 @@ namespace ZENLEREX.Client.Cwzz
                         ctlForeignCurrCode.Text = detailtable.Rows[0]["ForeignCurrName"].ToString();
                         InputComboBox cboAccFormat = (InputComboBox)CommonFunction.FindControl(this, "AccFormat");
                         // Assigning the format here can raise SelectedIndexChanged on AccFormat.
-                        // When blFlag is true, that calls ChangeHeader and re-lays the columns for
-                        // this account.
+                        // When blHandleComboChange is true, that calls ChangeHeader and re-lays the
+                        // columns for this account.
                         cboAccFormat.Value = detailtable.Rows[0]["AccFormat"].ToString();
                     }
                 }
