@@ -132,7 +132,7 @@ namespace ZENLEREX.Client.Cwzz
 
 		private void _HNumericUpDown_ValueChanged(object sender, System.EventArgs e)
 		{
-			HNumericUpDown temp=(HNumericUpDown)sender;
+			HNumericUpDown edited=(HNumericUpDown)sender;
 			//会计期间开始监听
 			HNumericUpDown KjYearBegin=((HNumericUpDown)FindControl("KjYearBegin"));
 			HNumericUpDown KjYearEnd=((HNumericUpDown)FindControl("KjYearEnd"));
@@ -141,28 +141,28 @@ namespace ZENLEREX.Client.Cwzz
 
 			// Year and period fold into one sortable number, so 2023 period 12 gives 202312 and
 			// 2024 period 1 gives 202401; this needs periods below 100.
-			decimal b=KjYearBegin.Value*100+PeriodBegin.Value;
-			decimal e1=KjYearEnd.Value*100+PeriodEnd.Value;
+			decimal begin=KjYearBegin.Value*100+PeriodBegin.Value;
+			decimal end=KjYearEnd.Value*100+PeriodEnd.Value;
 
 			// When a begin control moves past the end, the end takes the begin values; when an end
 			// control moves before the begin, the begin takes the end values. The control just
 			// edited keeps its value.
-			if(temp.Name=="KjYearBegin" && b>e1)
+			if(edited.Name=="KjYearBegin" && begin>end)
 			{
 				KjYearEnd.Value=KjYearBegin.Value;
 				PeriodEnd.Value=PeriodBegin.Value;
 			}
-			else if(temp.Name=="KjYearEnd" && b>e1)
+			else if(edited.Name=="KjYearEnd" && begin>end)
 			{
 				KjYearBegin.Value=KjYearEnd.Value;
 				PeriodBegin.Value=PeriodEnd.Value;
 			}
-			else if(temp.Name=="PeriodBegin" && b>e1)
+			else if(edited.Name=="PeriodBegin" && begin>end)
 			{
 				KjYearEnd.Value=KjYearBegin.Value;
 				PeriodEnd.Value=PeriodBegin.Value;
 			}
-			else if(temp.Name=="PeriodEnd" && b>e1)
+			else if(edited.Name=="PeriodEnd" && begin>end)
 			{
 				KjYearBegin.Value=KjYearEnd.Value;
 				PeriodBegin.Value=PeriodEnd.Value;
@@ -171,33 +171,33 @@ namespace ZENLEREX.Client.Cwzz
 
 		private void Money_TextChangedLeave(object sender, EventArgs e)
 		{
-			MyInputText temp=(MyInputText)sender;
+			MyInputText edited=(MyInputText)sender;
 
 			MyInputText MoneyEndBegin=((MyInputText)FindControl("MoneyEndBegin"));
-			string b=MoneyEndBegin.TextBoxText.ToString().Trim();
+			string sBegin=MoneyEndBegin.TextBoxText.Trim();
 
 			MyInputText MoneyEndEnd=((MyInputText)FindControl("MoneyEndEnd"));
-			string e1=MoneyEndEnd.TextBoxText.ToString().Trim();
+			string sEnd=MoneyEndEnd.TextBoxText.Trim();
 
 			// Text that is not a number (an emptied box, say) leaves both boxes as they are; 确定
 			// still refuses an empty one.
 			decimal d;
-			if(!decimal.TryParse(b, out d) || !decimal.TryParse(e1, out d))
+			if(!decimal.TryParse(sBegin, out d) || !decimal.TryParse(sEnd, out d))
 				return;
 
 			// An end balance of zero is treated as no upper bound, so the begin value is left as
 			// it is.
-			if(temp.Name=="MoneyEndBegin" && decimal.Parse(e1)!=0)
+			if(edited.Name=="MoneyEndBegin" && decimal.Parse(sEnd)!=0)
 			{
-				if(decimal.Parse(b)>decimal.Parse(e1))
+				if(decimal.Parse(sBegin)>decimal.Parse(sEnd))
 					MoneyEndEnd.Text=MoneyEndBegin.Text;
 			}
 
 			// An edited end balance below the begin balance pulls the begin down to match, unless
 			// the end is zero.
-			if(temp.Name=="MoneyEndEnd" && decimal.Parse(e1)!=0)
+			if(edited.Name=="MoneyEndEnd" && decimal.Parse(sEnd)!=0)
 			{
-				if(decimal.Parse(b)>decimal.Parse(e1))
+				if(decimal.Parse(sBegin)>decimal.Parse(sEnd))
 					MoneyEndBegin.Text=MoneyEndEnd.Text;
 			}
 		}
