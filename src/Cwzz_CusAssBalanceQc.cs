@@ -181,23 +181,23 @@ namespace ZENLEREX.Client.Cwzz
 
 			// Text that is not a number (an emptied box, say) leaves both boxes as they are; 确定
 			// still refuses an empty one.
-			decimal d;
-			if(!decimal.TryParse(sBegin, out d) || !decimal.TryParse(sEnd, out d))
+			decimal dBegin, dEnd;
+			if(!decimal.TryParse(sBegin, out dBegin) || !decimal.TryParse(sEnd, out dEnd))
 				return;
 
 			// An end balance of zero is treated as no upper bound, so the begin value is left as
 			// it is.
-			if(edited.Name=="MoneyEndBegin" && decimal.Parse(sEnd)!=0)
+			if(edited.Name=="MoneyEndBegin" && dEnd!=0)
 			{
-				if(decimal.Parse(sBegin)>decimal.Parse(sEnd))
+				if(dBegin>dEnd)
 					MoneyEndEnd.Text=MoneyEndBegin.Text;
 			}
 
 			// An edited end balance below the begin balance pulls the begin down to match, unless
 			// the end is zero.
-			if(edited.Name=="MoneyEndEnd" && decimal.Parse(sEnd)!=0)
+			if(edited.Name=="MoneyEndEnd" && dEnd!=0)
 			{
-				if(decimal.Parse(sBegin)>decimal.Parse(sEnd))
+				if(dBegin>dEnd)
 					MoneyEndBegin.Text=MoneyEndEnd.Text;
 			}
 		}
